@@ -13,6 +13,11 @@ if (args.Length < 1)
 }
 Paths.ConfigPath = Path.Combine(Path.GetFullPath(args[0]), "BepInEx", "config");
 
+// The game's data: forty main characters, twenty of them with a secondary class.
+Globals.Instance = new Globals();
+for (int i = 0; i < 40; i++)
+    Globals.Instance.SubClass["hero" + i] = new SubClassData { MainCharacter = true, HeroClassSecondary = i < 20 ? Enums.HeroClass.Mage : Enums.HeroClass.None };
+
 // The loader adds the plug-in to a new GameObject; its Awake starts everything.
 new GameObject("BepInEx_Manager").AddComponent<Options>();
 Console.WriteLine($"settings: {Path.Combine(Paths.ConfigPath, "Obeliskial_Options.cfg")}");
@@ -29,4 +34,11 @@ events.SelectReply(reply, rolls);
 foreach (CharRollData r in rolls) Console.WriteLine($"event: {r.HeroName} rolled {r.Roll} of {reply.SsRollNumber}: {(r.IsSuccess() ? "success" : "fail")}");
 Console.WriteLine($"event: critical {events.ResultCritical}; result \"{events.ResultData}\"; title {events.ResultTitle}; " +
     $"winners [{string.Join(", ", events.Result.CharWinner)}], any success {events.Result.IsThereSuccess}, any fail {events.Result.IsThereFail}");
+
+// The hero selection, run as the engine runs its co-routine.
+var heroSelection = new GameObject("HeroSelectionManager").AddComponent<HeroSelectionManager>();
+Engine.RunCoroutine(heroSelection.StartCoContinue());
+Transform pages = heroSelection.charactersPages.transform;
+for (int i = 0; i < pages.childCount; i++) Console.WriteLine($"heroes: {pages.GetChild(i).name} holds {pages.GetChild(i).childCount} heroes");
+Console.WriteLine($"heroes: {pages.childCount} page(s) left");
 return 0;

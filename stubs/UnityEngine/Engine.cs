@@ -28,10 +28,15 @@ namespace UnityEngine
             Input.pressed.Clear();
         }
 
-        // Runs a co-routine as the engine does: each step of it, then one frame.
+        // Runs a co-routine as the engine does: each step of it within a frame.
         public static void RunCoroutine(IEnumerator routine)
         {
-            while (routine.MoveNext()) RunFrame();
+            bool more;
+            do
+            {
+                more = routine.MoveNext();
+                RunFrame();
+            } while (more);
         }
 
         private static void Remove(Object o)
