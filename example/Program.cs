@@ -1,5 +1,5 @@
 // The start: does the mod loader's part (and, on the stand-ins, the game's) for a game folder.
-// Usage: dotnet run --project example -- <game folder>
+// Usage: dotnet run --project example -- <game folder> [game language, default en]
 using System;
 using System.IO;
 using BepInEx;
@@ -8,13 +8,14 @@ using UnityEngine;
 
 if (args.Length < 1)
 {
-    Console.Error.WriteLine("usage: dotnet run --project example -- <game folder>");
+    Console.Error.WriteLine("usage: dotnet run --project example -- <game folder> [game language, default en]");
     return 1;
 }
 Paths.ConfigPath = Path.Combine(Path.GetFullPath(args[0]), "BepInEx", "config");
 
-// The game's data: forty main characters, twenty of them with a secondary class.
-Globals.Instance = new Globals();
+// The game's data: its language (followed when Config Language is Auto) and forty main
+// characters, twenty of them with a secondary class.
+Globals.Instance = new Globals { CurrentLang = args.Length > 1 ? args[1] : "en" };
 for (int i = 0; i < 40; i++)
     Globals.Instance.SubClass["hero" + i] = new SubClassData { MainCharacter = true, HeroClassSecondary = i < 20 ? Enums.HeroClass.Mage : Enums.HeroClass.None };
 
