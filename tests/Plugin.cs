@@ -14,6 +14,8 @@ namespace Tests
 {
     internal static class Plugin
     {
+        internal static Options Started;
+
         // Starts the plug-in as the loader does, on a new game folder whose .cfg holds the given
         // lines and whose lang folder the given packs (UTF-8 with a BOM), after the config
         // manager's assembly is loaded; patches of an earlier start go first. Returns the .cfg.
@@ -28,7 +30,7 @@ namespace Tests
             string lang = Path.Combine(Paths.ConfigPath, Options.GUID, "lang");
             if (packs.Length > 0) Directory.CreateDirectory(lang);
             foreach (var (file, text) in packs) File.WriteAllText(Path.Combine(lang, file), text, new UTF8Encoding(true));
-            new GameObject("BepInEx_Manager").AddComponent<Options>();
+            Started = new GameObject("BepInEx_Manager").AddComponent<Options>();
             return File.ReadAllText(cfgPath);
         }
     }

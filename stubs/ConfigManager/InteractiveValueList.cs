@@ -16,9 +16,11 @@ namespace ConfigManager.UI.InteractiveValues
         public InteractiveValueList(ConfigEntryBase entry) => this.entry = entry;
 
         // The row fills its parent's width: the setting's name on the left half, a dropdown of
-        // its acceptable values on the right, one line high at the parent's top.
+        // its acceptable values on the right, one line high at the parent's top. A row built
+        // again keeps the UI it has.
         public void ConstructUI(GameObject parent)
         {
+            if (dropdown != null) return;
             Rect area = ((RectTransform)parent.transform).screenRect;
             const float lineHeight = 30;
             var row = new GameObject(entry.Key, typeof(RectTransform));
