@@ -34,6 +34,13 @@ namespace Tests
             Engine.RunFrame();
         }
 
+        // The two frames after the list opened, in which clicks don't count.
+        private static void OpeningFrames()
+        {
+            Engine.RunFrame();
+            Engine.RunFrame();
+        }
+
         private static void Frame(KeyCode key, float x = 0, float y = 0)
         {
             Input.mousePosition = new Vector3(x, y, 0);
@@ -44,8 +51,7 @@ namespace Tests
         [Fact]
         public void OutsideClickThreeFramesAfterOpeningCloses()
         {
-            Engine.RunFrame();
-            Engine.RunFrame();
+            OpeningFrames();
             Frame(KeyCode.Mouse0, 100, 100);
             Assert.False(Dropdown.IsExpanded);
         }
@@ -63,8 +69,7 @@ namespace Tests
         [Fact]
         public void EscapeCloses()
         {
-            Engine.RunFrame();
-            Engine.RunFrame();
+            OpeningFrames();
             Frame(KeyCode.Escape);
             Assert.False(Dropdown.IsExpanded);
         }
@@ -72,8 +77,7 @@ namespace Tests
         [Fact]
         public void ClicksOnTheListOrTheDropdownKeepItOpen()
         {
-            Engine.RunFrame();
-            Engine.RunFrame();
+            OpeningFrames();
             Frame(KeyCode.Mouse0, 1000, 1000);
             Frame(KeyCode.Mouse0, 1000, 1060);
             Assert.True(Dropdown.IsExpanded);
@@ -83,8 +87,7 @@ namespace Tests
         public void WithoutEventSystemTheRectanglesDecide()
         {
             EventSystem.current = null;
-            Engine.RunFrame();
-            Engine.RunFrame();
+            OpeningFrames();
             Frame(KeyCode.Mouse0, 1000, 1000);
             Assert.True(Dropdown.IsExpanded);
             Frame(KeyCode.Mouse0, 100, 100);
