@@ -1,4 +1,3 @@
-using System.Linq;
 using BepInEx;
 using BepInEx.Configuration;
 using BepInEx.Logging;
@@ -45,7 +44,7 @@ namespace Obeliskial_Options
             var harmony = new Harmony(GUID);
             harmony.PatchAll();
             ConfigUIDropdownPatch.Apply(harmony);
-            foreach (var method in harmony.GetPatchedMethods().ToList())
+            foreach (var method in harmony.GetPatchedMethods())
                 LogInfo($"patched {method.DeclaringType.FullName}.{method.Name}");
         }
 

@@ -23,12 +23,13 @@ namespace ConfigManager.UI.InteractiveValues
             if (dropdown != null) return;
             Rect area = ((RectTransform)parent.transform).screenRect;
             const float lineHeight = 30;
+            float top = area.y + area.height - lineHeight;
             var row = new GameObject(entry.Key, typeof(RectTransform));
             row.transform.parent = parent.transform;
-            ((RectTransform)row.transform).screenRect = new Rect(area.x, area.y + area.height - lineHeight, area.width, lineHeight);
+            ((RectTransform)row.transform).screenRect = new Rect(area.x, top, area.width, lineHeight);
             var box = new GameObject("Dropdown", typeof(RectTransform));
             box.transform.parent = row.transform;
-            ((RectTransform)box.transform).screenRect = new Rect(area.x + area.width / 2, area.y + area.height - lineHeight, area.width / 2, lineHeight);
+            ((RectTransform)box.transform).screenRect = new Rect(area.x + area.width / 2, top, area.width / 2, lineHeight);
             dropdown = box.AddComponent<Dropdown>();
             var values = (AcceptableValueList<string>)entry.Description.AcceptableValues;
             dropdown.AddOptions(values.AcceptableValues.ToList());
