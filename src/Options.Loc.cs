@@ -114,14 +114,16 @@ namespace Obeliskial_Options
             if (code.Length == 0) return "en";
             if (Packs.ContainsKey(code)) return code;
             // A regional code falls back to its language prefix when there is no exact pack. For
-            // example, "zh-CN" gives "zh", and "pt-BR" gives "pt" if a pt pack exists.
+            // example, "zh-CN" gives "zh", and "pt-BR" gives "pt" if a pt pack exists. "zh-Hant"
+            // is left to the switch below, which prefers a zh-tw pack to the Simplified "zh".
             int dash = code.IndexOf('-');
             if (dash > 0)
             {
                 string head = code.Substring(0, dash);
-                if (Packs.ContainsKey(head)) return head;
+                if (Packs.ContainsKey(head) && !string.Equals(code, "zh-Hant", System.StringComparison.OrdinalIgnoreCase)) return head;
             }
-            // This is reached only when neither the full code nor its prefix is a registered pack.
+            // This is reached only for "zh-Hant" or when neither the full code nor its prefix is a
+            // registered pack.
             // Any code not listed here ends up as English.
             switch (code.ToLowerInvariant())
             {

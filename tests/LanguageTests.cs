@@ -45,6 +45,9 @@ namespace Tests
             GameLanguage("zh-CN");
             Assert.Contains(ChineseAlwaysSucceed, Plugin.Start());
             Assert.Contains(ChineseAlwaysSucceed, Plugin.Start("[Options]\nConfig Language = Klingon\n"));
+            // Traditional Chinese prefers a zh-tw pack to the built-in Simplified one.
+            GameLanguage("zh-Hant");
+            Assert.Contains("## 每次擲骰都成功。\n", Plugin.Start("", ("zh-tw.txt", AlwaysSucceed + "\t每次擲骰都成功。\n")));
         }
     }
 }
