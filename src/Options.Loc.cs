@@ -113,18 +113,8 @@ namespace Obeliskial_Options
             code = code.Trim();
             if (code.Length == 0) return "en";
             if (Packs.ContainsKey(code)) return code;
-            // A regional code falls back to its language prefix when there is no exact pack. For
-            // example, "zh-CN" gives "zh", and "pt-BR" gives "pt" if a pt pack exists. "zh-Hant"
-            // is left to the switch below, which prefers a zh-tw pack to the Simplified "zh".
-            int dash = code.IndexOf('-');
-            if (dash > 0)
-            {
-                string head = code.Substring(0, dash);
-                if (Packs.ContainsKey(head) && !string.Equals(code, "zh-Hant", System.StringComparison.OrdinalIgnoreCase)) return head;
-            }
-            // This is reached only for "zh-Hant" or when neither the full code nor its prefix is a
-            // registered pack.
-            // Any code not listed here ends up as English.
+            // These game codes map to packs named otherwise. They come before the prefix fallback
+            // below, so "zh-Hant" prefers a zh-tw pack to the Simplified "zh".
             switch (code.ToLowerInvariant())
             {
                 // The game's "ja" maps to a pack named "jp", matching the file name the readme
@@ -134,6 +124,15 @@ namespace Obeliskial_Options
                 case "zh-hans": return Packs.ContainsKey("zh") ? "zh" : "en";
                 case "zh-hant": return Packs.ContainsKey("zh-tw") ? "zh-tw" : (Packs.ContainsKey("zh") ? "zh" : "en");
             }
+            // A regional code falls back to its language prefix when there is no exact pack. For
+            // example, "zh-CN" gives "zh", and "pt-BR" gives "pt" if a pt pack exists.
+            int dash = code.IndexOf('-');
+            if (dash > 0)
+            {
+                string head = code.Substring(0, dash);
+                if (Packs.ContainsKey(head)) return head;
+            }
+            // Any other code ends up as English.
             return "en";
         }
 
