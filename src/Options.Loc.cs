@@ -217,7 +217,7 @@ namespace Obeliskial_Options
         {
             if (string.IsNullOrEmpty(code)) return string.Empty;
             code = code.Trim();
-            return code.StartsWith("_") ? code : code;
+            return code;
         }
 
         private static void WriteReadme(string dir)
