@@ -61,8 +61,7 @@ namespace Obeliskial_Options
                 // The component check keeps one watcher per dropdown if ConstructUI runs again on
                 // the same row.
                 if (dd == null || dd.GetComponent<DropdownAutoCloser>() != null) return;
-                var watcher = dd.gameObject.AddComponent<DropdownAutoCloser>();
-                watcher.Bind(dd);
+                dd.gameObject.AddComponent<DropdownAutoCloser>().Bind(dd);
             }
             catch (Exception e)
             {
